@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Animator state hook with no behaviour.
+/// </summary>
+public class bottomAnimator : StateMachineBehaviour
+{
+}
