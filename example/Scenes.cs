@@ -58,7 +58,9 @@ public static class Scenes
             "_airRollEffect", EffectPrefab("AirRoll", "roll", 1),
             "_jumpEffect", EffectPrefab("JumpDust", "dust", 2),
             "_jumpShockWave", EffectPrefab("ShockWave", "null", 1));
-        Add<Character>(warrior, "healthBar", Make("HealthBar", 0, 0), "shieldBar", Add<Animator>(Make("ShieldBar", 0, 0)),
+        GameObject healthBar = Make("HealthBar", 0, 0);
+        healthBar.transform.localScale = new Vector3(0, 1);
+        Add<Character>(warrior, "healthBar", healthBar, "shieldBar", Add<Animator>(Make("ShieldBar", 0, 0)),
             "body", mover, "resist", new[] { 0f, 0.2f, 0f, 0f });
 
         GameObject circle = Make("Circle", 0, 0);
