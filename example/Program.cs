@@ -16,14 +16,15 @@ while (!Engine.quit && (line = Console.ReadLine()) != null)
     string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
     GameObject go = w.Length > 1 ? Engine.Find(w[1]) : null;
     GameObject other = w.Length > 2 ? Engine.Find(w[2]) : null;
+    int frames = 1;
     string missing = go == null ? w.ElementAtOrDefault(1) : other == null ? w.ElementAtOrDefault(2) : null;
     if (missing != null && w[0] != "key" && (go == null || w[0] == "hit" || w[0] == "leave"))
     {
         Console.WriteLine("No object named " + missing);
     }
-    else if (w.Length == 0 || int.TryParse(w[0], out _))
+    else if (w.Length == 0 || int.TryParse(w[0], out frames))
     {
-        for (int n = w.Length == 0 ? 1 : int.Parse(w[0]); n > 0 && !Engine.quit; n--)
+        for (int n = frames; n > 0 && !Engine.quit; n--)
         {
             Engine.Frame();
         }
