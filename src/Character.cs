@@ -83,9 +83,8 @@ public class Character : MonoBehaviour
         {
             if (_shellUp)
             {
-                // Same multiplier as GetShield, so damage 10 with resist 0.2 and 4 shells adds 1.0
-                // * 8 = 8.
-                _damageTaken += (0.5f + _shellCount / 8f) * (damage * (1f - resist[type]));
+                // Damage 10 with resist 0.2 and 4 shells adds 1.0 * 8 = 8.
+                _damageTaken += GetShield() * (damage * (1f - resist[type]));
             }
         }
 
