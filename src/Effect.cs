@@ -37,7 +37,7 @@ public class Effect : MonoBehaviour
         else
         {
             // Sound-only effects hide the sprite by making it fully transparent.
-            _spriteRenderer.color = new Color(0, 0, 0, 0);
+            _spriteRenderer.color = Color.clear;
         }
         _sound.Play();
     }
@@ -50,7 +50,7 @@ public class Effect : MonoBehaviour
         // only after the minimum lifespan in seconds has passed and the sound has stopped.
         if (_animator.GetCurrentAnimatorStateInfo(0).normalizedTime > 1.0f && !_animator.IsInTransition(0))
         {
-            _spriteRenderer.color = new Color(0, 0, 0, 0);
+            _spriteRenderer.color = Color.clear;
 
             if (_timer > _lifeSpan && !_sound.isPlaying)
             {

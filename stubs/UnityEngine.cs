@@ -137,6 +137,8 @@ namespace UnityEngine
             this.b = b;
             this.a = a;
         }
+
+        public static Color clear { get { return new Color(0, 0, 0, 0); } }
     }
 
     public static class Mathf
