@@ -13,7 +13,7 @@ public class DirectionalRotate : MonoBehaviour
     [SerializeField]
     private Rigidbody2D rb;
     private Vector2 dir;
-    private Vector2 lastRotation;
+    private Vector2 lastDir;
     public Vector2 Dir { get { return dir; } }
 
     // Start is called before the first frame update
@@ -34,11 +34,11 @@ public class DirectionalRotate : MonoBehaviour
             dir = rb.velocity;
         }
         // Skips the rotation when the direction is unchanged since last frame.
-        if (lastRotation != dir)
+        if (lastDir != dir)
         {
 
             transform.rotation = Quaternion.FromToRotation(Vector2.up, dir); // aotuomatically calculates for quaternion's Z axis
         }
-        lastRotation = dir;
+        lastDir = dir;
     }
 }

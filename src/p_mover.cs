@@ -244,8 +244,8 @@ public class p_mover : MonoBehaviour
         {
             // A ground jump spawns dust at the ray hit up to 2 units below and jumps along the
             // facing direction; an air jump blends the current heading with the input.
-            var point = Physics2D.Raycast(transform.position, -Vector2.up, 2);
-            Object.Instantiate(_jumpEffect, point.point, _moveBody.transform.rotation);
+            var hit = Physics2D.Raycast(transform.position, -Vector2.up, 2);
+            Object.Instantiate(_jumpEffect, hit.point, _moveBody.transform.rotation);
             jumpForce = direction.Dir.normalized * 1000 * _deltaForce;
         }
         else
