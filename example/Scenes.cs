@@ -54,7 +54,7 @@ public static class Scenes
             "direction", Add<DirectionalRotate>(Make("Direction", 0, 0, w), "t1", w, "t2", head),
             "_walkWheel", Make("WalkWheel", 0, -0.5f, w).transform, "_maxForce", 3f,
             "_ballasts", new[] { Add<Rigidbody2D>(Make("BallastL", -0.5f, -0.5f, w)), Add<Rigidbody2D>(Make("BallastR", 0.5f, -0.5f, w)) },
-            "_plank", Add<Rigidbody2D>(Make("Plank", 0, -0.5f, w)),
+            "_plank", Add<Rigidbody2D>(Make("Plank", 0, -0.5f, w), "freezeRotation", true),
             "_airRollEffect", EffectPrefab("AirRoll", "roll", 1),
             "_jumpEffect", EffectPrefab("JumpDust", "dust", 2),
             "_jumpShockWave", EffectPrefab("ShockWave", "null", 1));

@@ -94,7 +94,7 @@ public class Character : MonoBehaviour
     {
         enabled = false;
         Debug.Log("Character: " + gameObject.name + " disabled temporarily.");
-        enabled = false;
+        enabled = true;
         Debug.Log("Character: " + gameObject.name + " reset.");
     }
 
@@ -105,7 +105,7 @@ public class Character : MonoBehaviour
     public void HealShell(float heal)
     {
         var shellHold = heal + shell;
-        if (heal >= 0 && shellHold < GetShield())
+        if (heal >= 0 && shellHold <= GetShield())
         {
             shell += heal;
         }

@@ -104,7 +104,7 @@ public class charBaseBehaviour : MonoBehaviour
             rb.velocity = new Vector2(0, rb.velocity.y);
         }
         // check for rotation and reseting that lag to 0
-        _wheel.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        _wheel.transform.localRotation = Quaternion.identity;
     }
 
     private void LateUpdate()

@@ -271,7 +271,7 @@ public class p_mover : MonoBehaviour
     {
         if (value != _balanced)
         {
-            _plank.freezeRotation = !value;
+            _plank.freezeRotation = value;
 
             foreach (Rigidbody2D b in _ballasts)
             {

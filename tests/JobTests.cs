@@ -134,6 +134,7 @@ public class JobTests
         Vector2 along = Get<DirectionalRotate>("Direction").Dir.normalized * 20;
         Assert.Equal(along.x, body.velocity.x, 3);
         Assert.Equal(along.y, body.velocity.y, 3);
+        Assert.False(Get<Rigidbody2D>("Plank").freezeRotation);
         Send("Warrior", "Move", -1);
         Send("Warrior", "Jump");
         Send("Warrior", "Jump");
@@ -146,6 +147,9 @@ public class JobTests
         Frames(1);
         Assert.Equal(4, Count("ShockWave(Clone)"));
         Assert.Equal(-1, Engine.objects.Last(o => o.name == "AirRoll(Clone)").transform.localScale.x);
+        Touch("Warrior", "Ground");
+        Frames(1);
+        Assert.True(Get<Rigidbody2D>("Plank").freezeRotation);
     }
 
     [Fact]
@@ -188,7 +192,10 @@ public class JobTests
         character.TakeDamage(10, -1);
         Assert.Equal(8, (float)typeof(Character).GetField("_damageTaken", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(character), 4);
         character.ResetWarrior();
-        Assert.False(character.enabled);
+        Assert.True(character.enabled);
+        Load(1);
+        Get<Character>("Warrior").HealShell(1);
+        Assert.Equal(1, Get<Character>("Warrior").Shell);
     }
 
     [Fact]
