@@ -138,7 +138,7 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
+        public static Color clear => new Color(0, 0, 0, 0);
     }
 
     public static class Mathf

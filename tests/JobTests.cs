@@ -194,8 +194,9 @@ public class JobTests
         character.ResetWarrior();
         Assert.True(character.enabled);
         Load(1);
-        Get<Character>("Warrior").HealShell(1);
-        Assert.Equal(1, Get<Character>("Warrior").Shell);
+        character = Get<Character>("Warrior");
+        character.HealShell(1);
+        Assert.Equal(1, character.Shell);
     }
 
     [Fact]
